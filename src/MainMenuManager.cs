@@ -77,6 +77,7 @@ public class MainMenuManager : MonoBehaviour
 
     public void Share()
 	{
+        FindObjectOfType<ShareButton>().ShareBtnPress();
 	}
 
 	public void SondONOFF()
