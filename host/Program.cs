@@ -56,10 +56,10 @@ public static class Program
                 CrossPlatformInputManager.SetAxis("Vertical", Number(words[1]));
                 break;
             case "touch" when words[1] is "down" or "move" or "up":
+                if (words[1] != "up") Input.mousePosition = new Vector3(Number(words[2]), 0, 0);
                 Input.buttonDown = words[1] == "down";
                 Input.buttonHeld = words[1] != "up";
                 Input.buttonUp = words[1] == "up";
-                if (Input.buttonHeld) Input.mousePosition = new Vector3(Number(words[2]), 0, 0);
                 Engine.Frame(1 / 30f);
                 break;
             case "event":
