@@ -40,8 +40,7 @@ public static class Engine
 
     public static void Focus(bool focus)
     {
-        foreach (var b in All().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
-            Call(b, "OnApplicationFocus", focus);
+        foreach (var b in Object.FindObjectsOfType<MonoBehaviour>()) Call(b, "OnApplicationFocus", focus);
     }
 
     /// <summary>The old scene goes, the builder registered under the name makes the new one.</summary>
@@ -64,7 +63,7 @@ public static class Engine
         Time.deltaTime = seconds * Time.timeScale;
         Time.clock += Time.deltaTime;
         Time.realClock += seconds;
-        var behaviours = All().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+        var behaviours = Object.FindObjectsOfType<MonoBehaviour>();
         foreach (var b in behaviours.Where(b => !b.started && b.isActiveAndEnabled))
         {
             b.started = true;
