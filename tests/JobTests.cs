@@ -126,6 +126,8 @@ public class JobTests
         Engine.Run(2);
         Assert.Contains("screenshot screenshot.png at 2x", Engine.log);
         Assert.Contains(Engine.log, l => l.Contains("createChooser(android.content.Intent, Download") && l.Contains("id=com.example.bullarena"));
+        Assert.Contains("android: android.net.Uri.parse(file://" + System.IO.Path.Combine(Application.persistentDataPath, "screenshot.png") + ")", Engine.log);
+        Assert.Contains("android: android.content.Intent.putExtra(EXTRA_STREAM, parse)", Engine.log);
         Assert.Equal("android: currentActivity.startActivity(createChooser)", Engine.log.Last());
         Assert.False(Shown("Canvas"));
         Do("focus true");
