@@ -9,7 +9,7 @@ using Xunit;
 // The engine stand-in is static state, so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests
+public class GameTests
 {
     /// <summary>A fresh process with prefs set, then the scene as the start builds it, started.</summary>
     static void Play(string scene, int level = 0, int unlock = 0, int sound = 0)
