@@ -40,7 +40,7 @@ public class HeadHit : MonoBehaviour
     {
         audioSource = GetComponent<AudioSource>();
         
-        enemyKilledText.text = enemyKilled+ "/" + levelSelectedEnemies[PlayerPrefs.GetInt("levelSelected")] +"";
+        enemyKilledText.text = enemyKilled+ "/" + levelSelectedEnemies[PlayerPrefs.GetInt("levelSelected")];
     }
 
 
@@ -132,7 +132,7 @@ public class HeadHit : MonoBehaviour
 					    Invoke("TurnOnWave", 2f);
 					}
 
-                    enemyKilledText.text = enemyKilled + "/" + levelSelectedEnemies[PlayerPrefs.GetInt("levelSelected")] + "";
+                    enemyKilledText.text = enemyKilled + "/" + levelSelectedEnemies[PlayerPrefs.GetInt("levelSelected")];
 			audioSource.PlayOneShot(hitSoundEffect);
 
                     if (enemyKilled == levelSelectedEnemies[PlayerPrefs.GetInt("levelSelected")])
